@@ -83,6 +83,25 @@ namespace Glow
 		private System.Windows.Forms.Label label19;
 		private System.Windows.Forms.ComboBox comboBoxScheme;
 
+		public MapForm()
+		{
+			doWarning = true;
+			map = new short[1000, 1000];
+			entities = new EntityList();
+			rand = new Random();
+
+			InitializeComponent();
+			SetStyle(ControlStyles.UserPaint, true);
+			SetStyle(ControlStyles.AllPaintingInWmPaint, true);
+			SetStyle(ControlStyles.DoubleBuffer, true);
+			provider.NumberDecimalSeparator = ".";
+
+			doFill(-1);
+			comboBoxSet.SelectedIndex = 0;
+			comboBoxSetBG.SelectedIndex = 4;
+			loadConfig();
+		}
+
 		private int width
 		{
 			get { return (int) numericUpDownWidth.Value; }
