@@ -251,7 +251,7 @@ public class MapFormTests
 		Set(form, "numericUpDownRHT", 6);
 	}
 
-	// Returns the cells of the one room on the map: ring of walls and interior.
+	// Checks that the map holds one 10x6 room: a ring two walls thick around an even-placed interior.
 	static void AssertRoom(short[,] map, short inside)
 	{
 		List<Point> walls = new List<Point>();
