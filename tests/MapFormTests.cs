@@ -117,7 +117,7 @@ public class MapFormTests
 		return messages;
 	}
 
-	string Write(string name, string text)
+	static string Write(string name, string text)
 	{
 		string path = Path.Combine(dir, name);
 		File.WriteAllText(path, text);
