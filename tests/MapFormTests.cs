@@ -283,6 +283,15 @@ public class MapFormTests
 			Check(form, "checkBoxClose", true);
 			Click(form, "buttonAddRoom");
 			AssertRoom(Map(form), 0);
+
+			// A room as wide as the widest map has its right wall in the last column.
+			Click(form, "buttonClear");
+			Set(form, "numericUpDownWidth", 1000);
+			Set(form, "numericUpDownHeight", 33);
+			Set(form, "numericUpDownRWT", 1000);
+			Set(form, "numericUpDownRWF", 1000);
+			Click(form, "buttonAddRoom");
+			Assert.Equal(10, Enumerable.Range(0, 33).Count(y => Map(form)[999, y] == 1));
 		}
 	}
 
@@ -361,10 +370,15 @@ public class MapFormTests
 			+ "<Tile l=\"1\" x=\"2\" y=\"3\" s=\"Platte Set 3\"/><Tile layer=\"2\" x=\"4\" y=\"5\"/>"
 			+ "<Tile l=\"0\" x=\"6\" y=\"7\" " + set + "=\"BlutPlatte Set 2\"/><Tile x=\"8\" y=\"9\"/>"
 			+ Entity("C_Platform1", "10.5,20,0", "<Int32 name=\"i_TickDuration\" value=\"40\"/><Float32 name=\"f_Speed\" value=\"0.25\"/><Int32 name=\"i_Direction\" value=\"2\"/>")
-			+ Entity("C_Player", "30,30,0") + Entity("C_SoundLoop", "40,10,0") + "</Level>");
+			+ Entity("C_Player", "30,30,0") + Entity("C_SoundLoop", "40,10,0")
+			+ Entity("C_Platform", "40,30,0", "<Int32 name=\"i_TickDuration\" value=\"40\"/><Float32 name=\"f_Speed\" value=\"0.25\"/>")
+			+ Entity("C_Ghost", "50,30,0") + "</Level>");
 		string broken = Write("broken.xml", "<Kein/>");
 		using(Form form = Start(program))
 		{
+			// A class whose colour the scheme lacks is drawn in the scheme's entity colour.
+			XmlDocument cfg = (XmlDocument)program.GetField("cfg").GetValue(null);
+			cfg.DocumentElement.InnerXml += "<Class startsWith=\"C_Ghost\" dx=\"0\" dy=\"0\" width=\"1\" height=\"1\" color=\"Geist\"/>";
 			List<string> messages = Answer(() => { Click(form, "buttonOpen"); Click(form, "buttonOpen"); }, level, broken);
 			Assert.Equal(2, messages.Count);
 			Assert.Contains("Achtung! Beim Speichern werden alle Klassen und Objekte gelöscht!", messages[0]);
@@ -377,13 +391,14 @@ public class MapFormTests
 			Assert.Equal("Platte Set 3", Find<ComboBox>(form, "comboBoxSet").SelectedItem);
 			Assert.Equal("BlutPlatte Set 2", Find<ComboBox>(form, "comboBoxSetBG").SelectedItem);
 			string[] fields = { "X", "Y", "Width", "Height", "ToX", "ToY", "ColorName" };
-			Assert.Equal(new[] { "9 19 4 2 19 19 ", "29 26 2 4 29 26 Spieler" },
+			Assert.Equal(new[] { "9 19 4 2 19 19 ", "29 26 2 4 29 26 Spieler", "39 29 2 1 39 29 ", "49 29 1 1 49 29 Geist" },
 				((IList)Field(form, "entities")).Cast<object>().Select(e => string.Join(" ", fields.Select(f => Get(e, f)))));
 
 			Bitmap bmp = Paint(form);
 			Assert.Equal(Player, bmp.GetPixel(30 * 3, 28 * 3));
 			Assert.NotEqual(Background, bmp.GetPixel(50, 60));
 			Assert.NotEqual(Background, bmp.GetPixel(57, 58));
+			Assert.Equal(bmp.GetPixel(28, 58), bmp.GetPixel(148, 88));
 		}
 	}
 

@@ -67,7 +67,7 @@ namespace Glow
 				// ticks at speed 1.5 gives 60 cells.
 				int dist = (int)(Convert.ToDouble(node.SelectSingleNode("*/Int32[@name='i_TickDuration']/@value").Value, MapForm.provider) * Convert.ToDouble(node.SelectSingleNode("*/Float32[@name='f_Speed']/@value").Value, MapForm.provider));
 				string tmp;
-				if((tmp = node.SelectSingleNode("*/Int32[@name='i_Direction']/@value").Value) != null)
+				if((tmp = node.SelectSingleNode("*/Int32[@name='i_Direction']/@value")?.Value) != null)
 				{
 					if(CPlatformDirectionMap == null)
 					{

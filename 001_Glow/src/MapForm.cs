@@ -1213,7 +1213,8 @@ namespace Glow
 		 */
 		private void pictureBox1_Paint(object sender, System.Windows.Forms.PaintEventArgs  e)
 		{
-			e.Graphics.FillRectangle(new System.Drawing.SolidBrush(Color.FromArgb(255, 127, 127, 127)), 0, 0, width * zoom, height * zoom);
+			using(Brush grey = new System.Drawing.SolidBrush(Color.FromArgb(255, 127, 127, 127)))
+				e.Graphics.FillRectangle(grey, 0, 0, width * zoom, height * zoom);
 
 			doPaint(e.Graphics);
 		}
@@ -1272,7 +1273,8 @@ namespace Glow
 				return; // error
 
 			g.FillRectangle(Brushes.Black, 0, 0, width * zoom, height * zoom);
-			g.FillRectangle(new System.Drawing.SolidBrush(parseColor(node)), 0, 0, width * zoom, height * zoom);
+			using(Brush bBackground = new System.Drawing.SolidBrush(parseColor(node)))
+				g.FillRectangle(bBackground, 0, 0, width * zoom, height * zoom);
 
 			for(int i = 0; i < height; i++)
 				for(int j = 0; j < width; j++)
@@ -1293,14 +1295,20 @@ namespace Glow
 				}
 
 				Brush brush = null;
-				if(entity.ColorName != null)
-					brush = new System.Drawing.SolidBrush(parseColor(cfg.SelectSingleNode("*/Colorscheme[@name='" + this.comboBoxScheme.SelectedItem + "']/Color[@name='" + entity.ColorName + "']")));
+				if(entity.ColorName != null && (node = cfg.SelectSingleNode("*/Colorscheme[@name='" + this.comboBoxScheme.SelectedItem + "']/Color[@name='" + entity.ColorName + "']")) != null)
+					brush = new System.Drawing.SolidBrush(parseColor(node));
 
 				if(zoom >= 6 && entity.Width <= 1 && entity.Height <= 1)
 					g.FillEllipse((brush != null ? brush : bEntity), entity.X * zoom - 1, entity.Y * zoom - 1, entity.Width * zoom + 1, entity.Height * zoom + 1);
 				else
 					g.FillRectangle((brush != null ? brush : bEntity), entity.X * zoom, entity.Y * zoom, entity.Width * zoom, entity.Height * zoom);
+				if(brush != null)
+					brush.Dispose();
 			}
+			foreach(Brush layer in layerColor)
+				layer.Dispose();
+			bEntity.Dispose();
+			pEntity.Dispose();
 
 			// This is a size legend of 2x4 tiles.
 			g.FillRectangle(Brushes.Black, width * zoom + 10, 10, 2 * zoom, 4 * zoom);
@@ -1552,7 +1560,7 @@ namespace Glow
 				if(y % 2 > 0)
 					y--;
 
-				if(y + height + border >= this.height || (x - border > 0 && map[x - border - 1, y + height - 1] != 1 && map[x - border - 1, y + height - 0] == 1) || (map[x + width + border, y + height - 1] != 1 && map[x + width + border, y + height - 0] == 1))
+				if(y + height + border >= this.height || (x - border > 0 && map[x - border - 1, y + height - 1] != 1 && map[x - border - 1, y + height - 0] == 1) || (x + width + border < this.width && map[x + width + border, y + height - 1] != 1 && map[x + width + border, y + height - 0] == 1))
 					break;
 			}
 
@@ -1712,24 +1720,25 @@ namespace Glow
 		{
 			try
 			{
-				Bitmap bmp = new Bitmap(filename);
-				this.doFill(-1);
-				this.width  = bmp.Width;
-				this.height = bmp.Height;
-				// The file's size is written into the width/height controls, which enforce their
-				// Minimum and Maximum.
-				for(int i = bmp.Height - 1; i >= 0; i--)
+				using(Bitmap bmp = new Bitmap(filename))
 				{
-					for(int j = bmp.Width - 1; j >= 0; j--)
+					this.doFill(-1);
+					this.width  = bmp.Width;
+					this.height = bmp.Height;
+					// The file's size is written into the width/height controls, which enforce their
+					// Minimum and Maximum.
+					for(int i = bmp.Height - 1; i >= 0; i--)
 					{
-						// Dark pixels (brightness ≤ 0.1) become normal tiles and mid tones become
-						// background. Bright pixels (≥ 0.9) stay empty.
-						float brightness = bmp.GetPixel(j, i).GetBrightness();
-						if(brightness <= .1) this.map[j, i] = 1;
-						else if(brightness < .9) this.map[j, i] = 0;
+						for(int j = bmp.Width - 1; j >= 0; j--)
+						{
+							// Dark pixels (brightness ≤ 0.1) become normal tiles and mid tones become
+							// background. Bright pixels (≥ 0.9) stay empty.
+							float brightness = bmp.GetPixel(j, i).GetBrightness();
+							if(brightness <= .1) this.map[j, i] = 1;
+							else if(brightness < .9) this.map[j, i] = 0;
+						}
 					}
 				}
-				bmp.Dispose();
 			}
 			catch { MessageBox.Show(this, "Dateiformat nicht lesbar!", "Fehler"); }
 		}
@@ -1837,30 +1846,30 @@ namespace Glow
 			// normal-layer set.
 			string[] sets   = { comboBoxSetBG.SelectedItem.ToString(), comboBoxSet.SelectedItem.ToString(), comboBoxSet.SelectedItem.ToString() };
 			string[] extensions = { sets[0].StartsWith("Platte BG") ? "BG" : string.Empty, sets[1].StartsWith("Platte BG") ? "BG" : string.Empty, sets[2].StartsWith("Platte BG") ? "BG" : string.Empty };
-			StreamWriter xml = System.IO.File.CreateText(filename);
-
-			// The header template takes {0} = width and {1} = height.
-			xml.Write(cfg.SelectSingleNode("*/Template/Header").InnerText, width, height);
-			template = cfg.SelectSingleNode("*/Template/Tile").InnerText;
-			file     = cfg.SelectSingleNode("*/Template/Footer").InnerText;
-
-			for(int i = 0; i < height; i++)
+			using(StreamWriter xml = System.IO.File.CreateText(filename))
 			{
-				for(int j = 0; j < width; j++)
-				{
-					if(map[j, i] < 0)
-						continue;
-					// This is the argument order the Tile template in the config must match: {0}
-					// layer, {1} x, {2} y, {3} set name, {4} "BG" or empty, {5} variant (bits
-					// 4..8), {6} position in block (bits 0..3). Only layers 0..2 can index sets
-					// and extensions; empty cells (-1) are skipped above.
-					object[] data = { map[j, i], j, i, sets[map[j, i]], extensions[map[j, i]], skinMap[j, i] >> 4 & 31, skinMap[j, i] & 15 };
-					xml.Write(template, data);
-				}
-			}
+				// The header template takes {0} = width and {1} = height.
+				xml.Write(cfg.SelectSingleNode("*/Template/Header").InnerText, width, height);
+				template = cfg.SelectSingleNode("*/Template/Tile").InnerText;
+				file     = cfg.SelectSingleNode("*/Template/Footer").InnerText;
 
-			xml.Write(file);
-			xml.Close();
+				for(int i = 0; i < height; i++)
+				{
+					for(int j = 0; j < width; j++)
+					{
+						if(map[j, i] < 0)
+							continue;
+						// This is the argument order the Tile template in the config must match: {0}
+						// layer, {1} x, {2} y, {3} set name, {4} "BG" or empty, {5} variant (bits
+						// 4..8), {6} position in block (bits 0..3). Only layers 0..2 can index sets
+						// and extensions; empty cells (-1) are skipped above.
+						object[] data = { map[j, i], j, i, sets[map[j, i]], extensions[map[j, i]], skinMap[j, i] >> 4 & 31, skinMap[j, i] & 15 };
+						xml.Write(template, data);
+					}
+				}
+
+				xml.Write(file);
+			}
 		}
 
 		/** GUI-STUFF **/
@@ -1996,12 +2005,15 @@ namespace Glow
 			else
 			{
 				// The image export uses the current zoom. Each tile becomes zoom x zoom pixels.
-				System.Drawing.Bitmap bmp = new Bitmap(width * zoom, height * zoom, PixelFormat.Format32bppArgb);
-				doPaint(Graphics.FromImage(bmp));
-				ImageFormat format = ImageFormat.Png;
-				if(saveFileDialog1.FileName.ToLower().EndsWith(".bmp"))
-					format = ImageFormat.Bmp;
-				bmp.Save(saveFileDialog1.FileName, format);
+				using(System.Drawing.Bitmap bmp = new Bitmap(width * zoom, height * zoom, PixelFormat.Format32bppArgb))
+				{
+					using(Graphics g = Graphics.FromImage(bmp))
+						doPaint(g);
+					ImageFormat format = ImageFormat.Png;
+					if(saveFileDialog1.FileName.ToLower().EndsWith(".bmp"))
+						format = ImageFormat.Bmp;
+					bmp.Save(saveFileDialog1.FileName, format);
+				}
 			}
 		}
 

@@ -71,7 +71,7 @@ namespace Glow {
                     * Convert.ToDouble(node.SelectSingleNode("*/Float32[@name='f_Speed']/@value").Value, MapForm.provider));
                 // Directions run clockwise from 0 (up, since negative Y is up) in eight 45-degree
                 // steps; any other value leaves the target at the platform's own position.
-                switch (node.SelectSingleNode("*/Int32[@name='i_Direction']/@value").Value) {
+                switch (node.SelectSingleNode("*/Int32[@name='i_Direction']/@value")?.Value) {
                     case "0":
                         toY = -magnitude;
                         break;

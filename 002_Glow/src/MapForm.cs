@@ -1188,7 +1188,8 @@ namespace Glow
 		{
 			// The grey fill covers the map area, so it still shows when doPaint returns early
 			// because the scheme lacks a layer, Entities or Background node.
-			e.Graphics.FillRectangle(new SolidBrush(Color.FromArgb(255, 127, 127, 127)), 0, 0, width*zoom, height*zoom);
+			using(Brush grey = new SolidBrush(Color.FromArgb(255, 127, 127, 127)))
+				e.Graphics.FillRectangle(grey, 0, 0, width*zoom, height*zoom);
 
 			doPaint(e.Graphics);
 		}
@@ -1233,7 +1234,8 @@ namespace Glow
 
 			g.FillRectangle(Brushes.Black, 0, 0, w*sz, h*sz);
 
-			g.FillRectangle(new SolidBrush(parseColor(node)), 0, 0, w*sz, h*sz);
+			using(Brush background = new SolidBrush(parseColor(node)))
+				g.FillRectangle(background, 0, 0, w*sz, h*sz);
 
 			for(int y = 0; y < h; y++)
 				for(int x = 0; x < w; x++)
@@ -1256,13 +1258,19 @@ namespace Glow
 				}
 
 				brush = null;
-				if(e.ColorName != null)
-					brush = new SolidBrush(parseColor(cfg.SelectSingleNode("*/Colorscheme[@name='"+comboBoxScheme.SelectedItem+"']/Color[@name='"+e.ColorName+"']")));
+				if(e.ColorName != null && (node = cfg.SelectSingleNode("*/Colorscheme[@name='"+comboBoxScheme.SelectedItem+"']/Color[@name='"+e.ColorName+"']")) != null)
+					brush = new SolidBrush(parseColor(node));
 				if(sz >= 6 && e.Width <= 1 && e.Height <= 1)
 					g.FillEllipse(brush == null ? entityBrush : brush, e.X*sz-1, e.Y*sz-1, e.Width*sz+1, e.Height*sz+1);
 				else
 					g.FillRectangle(brush == null ? entityBrush : brush, e.X*sz, e.Y*sz, e.Width*sz, e.Height*sz);
+				if(brush != null)
+					brush.Dispose();
 			}
+			foreach(Brush layer in brushes)
+				layer.Dispose();
+			entityBrush.Dispose();
+			entityPen.Dispose();
 
 			// This is a reference marker 2 tiles wide and 4 tiles high, drawn beside the map.
 			g.FillRectangle(Brushes.Black, w*sz+10, 10, 2*sz, 4*sz);
@@ -1471,7 +1479,8 @@ namespace Glow
 				if( y+h+wall >= height ||
 					x-wall > 0 &&
 						map[x-wall-1, y+h-1]!=1 && map[x-wall-1, y+h]==1 ||
-					map[x+w+wall,   y+h-1]!=1 && map[x+w+wall,   y+h]==1 )
+					x+w+wall < width &&
+						map[x+w+wall,   y+h-1]!=1 && map[x+w+wall,   y+h]==1 )
 				{
 					break;
 				}
@@ -1576,24 +1585,24 @@ namespace Glow
 			try
 			{
 				float bri;
-				Bitmap reader = new Bitmap(filename);
+				using(Bitmap reader = new Bitmap(filename))
+				{
+					doFill(-1);
 
-				doFill(-1);
-
-				width = reader.Width;
-				height = reader.Height;
-				for(int y = reader.Height-1; y >= 0; --y)
-					for(int x = reader.Width-1; x >= 0; --x)
-					{
-						bri = reader.GetPixel(x, y).GetBrightness();
-						// Dark pixels (brightness 0.1 or less) become solid, mid tones become
-						// background, and light pixels stay empty.
-						if(bri <= 0.1)
-							map[x, y] = 1;
-						else if(bri < 0.9)
-							map[x, y] = 0;
-					}
-				reader.Dispose();
+					width = reader.Width;
+					height = reader.Height;
+					for(int y = reader.Height-1; y >= 0; --y)
+						for(int x = reader.Width-1; x >= 0; --x)
+						{
+							bri = reader.GetPixel(x, y).GetBrightness();
+							// Dark pixels (brightness 0.1 or less) become solid, mid tones become
+							// background, and light pixels stay empty.
+							if(bri <= 0.1)
+								map[x, y] = 1;
+							else if(bri < 0.9)
+								map[x, y] = 0;
+						}
+				}
 			}
 			catch
 			{
@@ -1700,21 +1709,22 @@ namespace Glow
 			bg[1] = set[1].StartsWith("Platte BG") ? "BG" : "";
 			bg[2] = set[2].StartsWith("Platte BG") ? "BG" : "";
 
-			StreamWriter writer = File.CreateText(filename);
-			// The config templates are format strings. The header gets width and height. Each tile
-			// gets layer, x, y, set, the BG marker, the variant (bits 4 to 8) and the piece (bits
-			// 0 to 3).
-			writer.Write(cfg.SelectSingleNode("*/Template/Header").InnerText, width, height);
-			content = cfg.SelectSingleNode("*/Template/Tile").InnerText;
-			foot = cfg.SelectSingleNode("*/Template/Footer").InnerText;
+			using(StreamWriter writer = File.CreateText(filename))
+			{
+				// The config templates are format strings. The header gets width and height. Each tile
+				// gets layer, x, y, set, the BG marker, the variant (bits 4 to 8) and the piece (bits
+				// 0 to 3).
+				writer.Write(cfg.SelectSingleNode("*/Template/Header").InnerText, width, height);
+				content = cfg.SelectSingleNode("*/Template/Tile").InnerText;
+				foot = cfg.SelectSingleNode("*/Template/Footer").InnerText;
 			
-			for(int y=0; y < height; y++)
-				for(int x=0; x < width; x++)
-					if(map[x, y] >= 0)
-						writer.Write(content, map[x, y], x, y, set[map[x, y]], bg[map[x, y]], tm[x, y]>>4&31, tm[x, y]&15);
+				for(int y=0; y < height; y++)
+					for(int x=0; x < width; x++)
+						if(map[x, y] >= 0)
+							writer.Write(content, map[x, y], x, y, set[map[x, y]], bg[map[x, y]], tm[x, y]>>4&31, tm[x, y]&15);
 
-			writer.Write(foot);
-			writer.Close();
+				writer.Write(foot);
+			}
 		}
 
 		private void buttonClear_Click(object sender, System.EventArgs e)
@@ -1842,12 +1852,15 @@ namespace Glow
 			else
 			{
 				// The image export covers only the map area, so the marker beside it is cut off.
-				Bitmap target = new Bitmap(width*zoom, height*zoom, System.Drawing.Imaging.PixelFormat.Format32bppArgb);
-				doPaint(Graphics.FromImage(target));
-				System.Drawing.Imaging.ImageFormat format = System.Drawing.Imaging.ImageFormat.Png;
-				if(saveFileDialog1.FileName.ToLower().EndsWith(".bmp"))
-					format = System.Drawing.Imaging.ImageFormat.Bmp;
-				target.Save(saveFileDialog1.FileName, format);
+				using(Bitmap target = new Bitmap(width*zoom, height*zoom, System.Drawing.Imaging.PixelFormat.Format32bppArgb))
+				{
+					using(Graphics g = Graphics.FromImage(target))
+						doPaint(g);
+					System.Drawing.Imaging.ImageFormat format = System.Drawing.Imaging.ImageFormat.Png;
+					if(saveFileDialog1.FileName.ToLower().EndsWith(".bmp"))
+						format = System.Drawing.Imaging.ImageFormat.Bmp;
+					target.Save(saveFileDialog1.FileName, format);
+				}
 			}
 		}
 
