@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Xml;
 
 namespace Glow
@@ -27,8 +26,6 @@ namespace Glow
 		public EntityList()
 		{
 		}
-
-		private static Dictionary<string, int> CPlatformDirectionMap;
 
 		public int Add(XmlNode node)
 		{
@@ -66,57 +63,39 @@ namespace Glow
 				// Travel distance is tick duration times speed, truncated toward zero; e.g. 40
 				// ticks at speed 1.5 gives 60 cells.
 				int dist = (int)(Convert.ToDouble(node.SelectSingleNode("*/Int32[@name='i_TickDuration']/@value").Value, MapForm.provider) * Convert.ToDouble(node.SelectSingleNode("*/Float32[@name='f_Speed']/@value").Value, MapForm.provider));
-				string tmp;
-				if((tmp = node.SelectSingleNode("*/Int32[@name='i_Direction']/@value")?.Value) != null)
+				// Only direction strings "0" to "7" map to an offset, clockwise from up in 45°
+				// steps with y growing downward; any other value leaves the platform
+				// stationary, with its endpoint equal to its start.
+				switch(node.SelectSingleNode("*/Int32[@name='i_Direction']/@value")?.Value)
 				{
-					if(CPlatformDirectionMap == null)
-					{
-						CPlatformDirectionMap = new Dictionary<string,int>(8);
-						CPlatformDirectionMap.Add("0", 0);
-						CPlatformDirectionMap.Add("1", 1);
-						CPlatformDirectionMap.Add("2", 2);
-						CPlatformDirectionMap.Add("3", 3);
-						CPlatformDirectionMap.Add("4", 4);
-						CPlatformDirectionMap.Add("5", 5);
-						CPlatformDirectionMap.Add("6", 6);
-						CPlatformDirectionMap.Add("7", 7);
-					}
-					int dir;
-					// Only direction strings "0" to "7" map to an offset, clockwise from up in 45°
-					// steps with y growing downward; any other value leaves the platform
-					// stationary, with its endpoint equal to its start.
-					if(CPlatformDirectionMap.TryGetValue(tmp, out dir))
-						switch(dir)
-						{
-							case 0:
-								toy = -dist;
-							break;
-							case 1:
-								tox = dist;
-								toy = -dist;
-							break;
-							case 2:
-								tox = dist;
-							break;
-							case 3:
-								tox = dist;
-								toy = dist;
-							break;
-							case 4:
-								toy = dist;
-							break;
-							case 5:
-								tox = -dist;
-								toy = dist;
-							break;
-							case 6:
-								tox = -dist;
-							break;
-							case 7:
-								tox = -dist;
-								toy = -dist;
-							break;
-						}
+					case "0":
+						toy = -dist;
+					break;
+					case "1":
+						tox = dist;
+						toy = -dist;
+					break;
+					case "2":
+						tox = dist;
+					break;
+					case "3":
+						tox = dist;
+						toy = dist;
+					break;
+					case "4":
+						toy = dist;
+					break;
+					case "5":
+						tox = -dist;
+						toy = dist;
+					break;
+					case "6":
+						tox = -dist;
+					break;
+					case "7":
+						tox = -dist;
+						toy = -dist;
+					break;
 				}
 			}
 			else
