@@ -1413,8 +1413,8 @@ namespace Glow
 			int upper     = (int)numericUpDownBackUp.Value;
 			int thickness = (int)numericUpDownThickness.Value;
 			int lower     = (int)numericUpDownBackDown.Value;
-			int toY       = rand.Next((int)height - thickness + 1);
-			int toY2      = rand.Next((int)height - thickness + 1);
+			int toY       = rand.Next(height - thickness + 1);
+			int toY2      = rand.Next(height - thickness + 1);
 			if(checkBoxSymmetry.Checked)
 				toY2 = toY;
 			// Starting at x = -1 lets the midpoint recursion reach column 0. The end at width
@@ -1446,7 +1446,7 @@ namespace Glow
 			int y = y1;
 			// When the span is shorter than the Glättung value, hill becomes 0. rand.Next(0)
 			// returns 0, and y is then just the average of the two ends.
-			int hill = (int)((decimal)(x2 - x1) / numericUpDownHill.Value);
+			int hill = (int)((x2 - x1) / numericUpDownHill.Value);
 
 			if(!tunnel)
 			{
@@ -1840,7 +1840,7 @@ namespace Glow
 		{
 			int[,] skinMap = getTileMap();
 
-			string file     = string.Empty;
+			string footer   = string.Empty;
 			string template = string.Empty;
 			// Index 0 is the background layer and uses its own set. Layers 1 and 2 share the
 			// normal-layer set.
@@ -1851,7 +1851,7 @@ namespace Glow
 				// The header template takes {0} = width and {1} = height.
 				xml.Write(cfg.SelectSingleNode("*/Template/Header").InnerText, width, height);
 				template = cfg.SelectSingleNode("*/Template/Tile").InnerText;
-				file     = cfg.SelectSingleNode("*/Template/Footer").InnerText;
+				footer   = cfg.SelectSingleNode("*/Template/Footer").InnerText;
 
 				for(int i = 0; i < height; i++)
 				{
@@ -1868,7 +1868,7 @@ namespace Glow
 					}
 				}
 
-				xml.Write(file);
+				xml.Write(footer);
 			}
 		}
 
