@@ -1225,9 +1225,9 @@ namespace Glow
 			node = cfg.SelectSingleNode("*/Colorscheme[@name='"+comboBoxScheme.SelectedItem+"']/Entities");
 			if(node == null)
 				return;			
-			Color enc = parseColor(node);
-			Brush entityBrush = new SolidBrush(enc);
-			Pen entityPen = new Pen(enc);
+			Color entityColor = parseColor(node);
+			Brush entityBrush = new SolidBrush(entityColor);
+			Pen entityPen = new Pen(entityColor);
 			node = cfg.SelectSingleNode("*/Colorscheme[@name='"+comboBoxScheme.SelectedItem+"']/Background");
 			if(node == null)
 				return;
@@ -1303,7 +1303,7 @@ namespace Glow
 		private void doFill(short type)
 		{
 			// -2 is never a tile value in this code, so nothing is excluded.
-			doFill(type, (short)-2);
+			doFill(type, -2);
 		}
 
 		private void doFill(short type, short excludeType)
@@ -1333,15 +1333,15 @@ namespace Glow
 				backDownSize = (int) numericUpDownBackDown.Value;
 
 			// Both end rows leave room for a floor of the given thickness below them.
-			int x1 = rand.Next(height-thickness+1),
-				x2 = rand.Next(height-thickness+1);
+			int y1 = rand.Next(height-thickness+1),
+				y2 = rand.Next(height-thickness+1);
 
 			if(checkBoxSymmetry.Checked)
-				x2 = x1;
+				y2 = y1;
 
 			// Starting at -1 and ending at width lets the recursive midpoints cover columns 0 to
 			// width-1.
-			pathPart(-1, x1, width, x2, type, tunnel);
+			pathPart(-1, y1, width, y2, type, tunnel);
 
 		}
 
@@ -1354,7 +1354,7 @@ namespace Glow
 				backDownSize = (int) numericUpDownBackDown.Value;
 			
 			// Errechne Zielposition
-			int chkX1 = (x1+x2) / 2;
+			int path_x = (x1+x2) / 2;
 			int path_y = y1;
 			// The vertical jitter shrinks with the span. For a span of 101 with smoothing 2, the
 			// range is 50, so the offset runs from -25 to +24. A larger smoothing value gives
@@ -1373,10 +1373,10 @@ namespace Glow
 					if(path_y < 0 || path_y > (height-thickness))
 						continue;
 
-					if(	!tileEquals(chkX1, path_y-1, 1) && !tileEquals(chkX1, path_y+thickness, 1) &&
-						!tileEquals(chkX1, path_y-2, 1) && !tileEquals(chkX1, path_y+thickness+1, 1) &&
-						!tileEquals(chkX1, path_y-3, 1) && !tileEquals(chkX1, path_y+thickness+2, 1) &&
-						!tileEquals(chkX1, path_y-4, 1) && !tileEquals(chkX1, path_y+thickness+3, 1) )
+					if(	!tileEquals(path_x, path_y-1, 1) && !tileEquals(path_x, path_y+thickness, 1) &&
+						!tileEquals(path_x, path_y-2, 1) && !tileEquals(path_x, path_y+thickness+1, 1) &&
+						!tileEquals(path_x, path_y-3, 1) && !tileEquals(path_x, path_y+thickness+2, 1) &&
+						!tileEquals(path_x, path_y-4, 1) && !tileEquals(path_x, path_y+thickness+3, 1) )
 					{
 						break;
 					}
@@ -1392,10 +1392,10 @@ namespace Glow
 					if(path_y < 0 || path_y > (height-thickness))
 						continue;
 						
-					if(	tileEquals(chkX1, path_y-1, 1) && tileEquals(chkX1, path_y+thickness, 1) &&
-						tileEquals(chkX1, path_y-2, 1) && tileEquals(chkX1, path_y+thickness+1, 1) &&
-						tileEquals(chkX1, path_y-3, 1) && tileEquals(chkX1, path_y+thickness+2, 1) &&
-						tileEquals(chkX1, path_y-4, 1) && tileEquals(chkX1, path_y+thickness+3, 1) )
+					if(	tileEquals(path_x, path_y-1, 1) && tileEquals(path_x, path_y+thickness, 1) &&
+						tileEquals(path_x, path_y-2, 1) && tileEquals(path_x, path_y+thickness+1, 1) &&
+						tileEquals(path_x, path_y-3, 1) && tileEquals(path_x, path_y+thickness+2, 1) &&
+						tileEquals(path_x, path_y-4, 1) && tileEquals(path_x, path_y+thickness+3, 1) )
 					{
 						break;
 					}
@@ -1403,7 +1403,7 @@ namespace Glow
 
 			//Zeichne Weg
 			for(int i = 0; i < thickness; i++)
-				setTile(chkX1, path_y+i, (short) type);
+				setTile(path_x, path_y+i, type);
 
 			// Zeige Rückwand
 			if(!tunnel)
@@ -1411,29 +1411,29 @@ namespace Glow
 				// The back wall only replaces tiles that are not solid, so existing floors are
 				// never painted over.
 				for(int i = 1; i <= backUpSize; i++)
-					if(!tileEquals(chkX1, path_y-i, 1))
-						setTile(chkX1, path_y-i, 0);
+					if(!tileEquals(path_x, path_y-i, 1))
+						setTile(path_x, path_y-i, 0);
 				for(int i = 0; i < backDownSize; i++)
-					if(!tileEquals(chkX1, path_y+thickness+i, 1))
-						setTile(chkX1, path_y+thickness+i, 0);
+					if(!tileEquals(path_x, path_y+thickness+i, 1))
+						setTile(path_x, path_y+thickness+i, 0);
 			}
 			else
 			{
 				// For tunnels the back wall is counted inward from the tunnel edges rather than
 				// outward.
 				for(int i = 0; i < backDownSize; i++)
-					if(!tileEquals(chkX1, path_y+i, 1))
-						setTile(chkX1, path_y+i, 0);
+					if(!tileEquals(path_x, path_y+i, 1))
+						setTile(path_x, path_y+i, 0);
 				for(int i = 1; i <= backUpSize; i++)
-					if(!tileEquals(chkX1, path_y+thickness-i, 1))
-						setTile(chkX1, path_y+thickness-i, 0);
+					if(!tileEquals(path_x, path_y+thickness-i, 1))
+						setTile(path_x, path_y+thickness-i, 0);
 			}
 			
 			// Rekursion
-			if(x1 < chkX1-1)
-				pathPart(x1, y1, chkX1, path_y, type, tunnel);
-			if(x2 > chkX1+1)
-				pathPart(chkX1, path_y, x2, y2, type, tunnel);
+			if(x1 < path_x-1)
+				pathPart(x1, y1, path_x, path_y, type, tunnel);
+			if(x2 > path_x+1)
+				pathPart(path_x, path_y, x2, y2, type, tunnel);
 		}
 
 		/// <summary>
